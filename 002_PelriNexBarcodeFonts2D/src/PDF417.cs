@@ -184,9 +184,9 @@ namespace PelriNex.BarcodeFonts2D
 			{
 				for (i = 0; i < input.Length; i++) 
 				{
-					if (input[i] > 255) throw new BarcodeException(4);
+					if (input[i] > 255) throw new Net.PelriNex.BarcodeFontsStandard2D.BarcodeException(4);
 				}
-				if (inputLength == 0) throw new BarcodeException(2);
+				if (inputLength == 0) throw new Net.PelriNex.BarcodeFontsStandard2D.BarcodeException(2);
 				return this.m_clearString;
 			}
 			if (inputLength == 0) return this.m_clearString;

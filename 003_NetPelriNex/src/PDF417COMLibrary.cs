@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 
 using Net.PelriNex.BarcodeFontsStandard2D;
+using PelriNex.BarcodeFonts2D;
 
 namespace Net.PelriNex
 {

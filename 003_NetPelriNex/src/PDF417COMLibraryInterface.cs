@@ -18,4 +18,11 @@ namespace Net.PelriNex
 		[DispId(1)]
 		string Encode_PDF417(string csInputMessage, int cols, int errorLevel, int truncate);
 	}
+
+    /// Event interface named by ComSourceInterfaces on PDF417COMLibrary; the class raises no events.
+    [Guid("5290C611-1C8C-4249-B495-B2D558457E4E"),
+    InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface PDF417COM_Events
+	{
+	}
 }

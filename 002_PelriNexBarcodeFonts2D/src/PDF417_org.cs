@@ -516,13 +516,13 @@ namespace PelriNex.BarcodeFonts2D
 			}
 			isP =Get_Punctuation_Value(checkchar);
 			isM = Get_MixedSet_Value(checkchar);
-			// The mixed-set index takes precedence over the punctuation index, and an unknown
-			// character gives 0.
+			// The mixed-set index takes precedence over the punctuation index, and a character in
+			// no set gives its byte value, which follows a byte shift.
 			if (isM == -1)
 			{
 				if (isP == -1)
 				{
-					return 0;
+					return anci;
 				}
 			}
 			else

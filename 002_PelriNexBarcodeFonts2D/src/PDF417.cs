@@ -1325,7 +1325,8 @@ namespace PelriNex.BarcodeFonts2D
 			                // for each full group of 6 and one for each leftover byte.
 			                j = ((((t1 * 5 + t3 + 1) - t2) + len) > 926) ? 1 : 0;
 
-						    CompactByte(text, temp.start, len);
+						    if (j == 0)
+							    CompactByte(text, temp.start, len);
 					break;
 					}
 

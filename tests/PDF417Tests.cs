@@ -63,13 +63,15 @@ public class PDF417Tests
 		Assert.All(lines, line => Assert.Equal(17 * cols + (truncate == 1 ? 35 : 69), line.Length));
 	}
 
-	// Too long for one symbol: 3000 letters overflow text compaction, 1200 bytes byte compaction.
+	// Too long for one symbol: 3000 letters overflow text compaction, 1200 bytes byte compaction,
+	// and digits after 1000 letters numeric compaction.
+	public static TheoryData<string> TooLong => new() { new string('x', 3000), new string('\u00e9', 1200), new string('x', 1000) + new string('7', 1500) };
+
 	[Theory]
-	[InlineData('x', 3000)]
-	[InlineData('\u00e9', 1200)]
-	public void TooLongIsReported(char letter, int count)
+	[MemberData(nameof(TooLong))]
+	public void TooLongIsReported(string message)
 	{
-		var pdf417 = new PDF417(new string(letter, count), 0, -1, 0);
+		var pdf417 = new PDF417(message, 0, -1, 0);
 		Assert.Equal(1, pdf417.LengthExceeded());
 		Assert.Equal("", pdf417.Encode());
 	}

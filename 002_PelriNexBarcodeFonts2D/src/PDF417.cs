@@ -1293,12 +1293,13 @@ namespace PelriNex.BarcodeFonts2D
 			                else
 				                t1 = (int)(t2 + t1 / 3 + 1);
 
-		                    // j only flags overflow here; CompactNumber still runs, and the flag
-		                    // is checked after the switch.
+		                    // j flags overflow here; CompactNumber runs only without it, and the
+		                    // flag is checked after the switch.
 		                    j = (((t1 + this.cwPtr) > 926) ? 1 : 0);
 
 		                    // compress barcode data as numbers
-						    CompactNumber(text, temp.start, len);
+						    if (j == 0)
+							    CompactNumber(text, temp.start, len);
 						break;
 
 						case 1:

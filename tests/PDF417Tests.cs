@@ -12,7 +12,7 @@ public class PDF417Tests
 	// Turns the font text back into module rows (letter - 'A': top = 4, middle = 2, bottom = 1),
 	// paints them with a quiet zone, each module 2 pixels wide and each row 3 modules tall, and
 	// reads the symbol back with ZXing.
-	public static string ReadBack(string fontText)
+	static string ReadBack(string fontText)
 	{
 		string[] lines = fontText.Split('\n', StringSplitOptions.RemoveEmptyEntries);
 		int modules = lines[0].Length, rows = lines.Length * 3, quiet = 4, width = (modules + 2 * quiet) * 2, height = (rows + 2 * quiet) * 6;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 
 using System.ComponentModel;
-using System.Runtime.InteropServices;
 
 
 namespace PelriNex.BarcodeFonts2D
@@ -123,7 +122,7 @@ namespace PelriNex.BarcodeFonts2D
 			cwPtr = c;
 		}
 		
-		void SetupErrorLevels(int maximunError)
+		void SetupErrorLevels(int maximumError)
 		{
 			int total;
 
@@ -154,9 +153,9 @@ namespace PelriNex.BarcodeFonts2D
 			{
 				m_errorLevel = 0;
 			}
-			if (m_errorLevel > maximunError)
+			if (m_errorLevel > maximumError)
 			{
-				m_errorLevel = maximunError;
+				m_errorLevel = maximumError;
 			}
 		
 		}
@@ -625,9 +624,9 @@ namespace PelriNex.BarcodeFonts2D
 
 		#region "dispose"
 			// from dispose pattern
-			protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool c)
+			protected virtual void Dispose(bool disposing)
 		{
-			if (c)
+			if (disposing)
 			{
 				// Fields are released only after initialisation has run.
 				if (this.initcalled == 1)

@@ -69,7 +69,7 @@ namespace PelriNex.BarcodeFonts2D
 		int m_error;
 		String m_clearString;
 		int initcalled;
-		int m_rowsX;
+		int m_rows;
 		String m_returnString;
 		sbyte[] m_text;
 		int PDF_BYTESHIFT;
@@ -350,7 +350,7 @@ namespace PelriNex.BarcodeFonts2D
 					if (value > 30)
 					this.m_codeColumns = 30;
 			}
-			this.m_rowsX = rows;
+			this.m_rows = rows;
 			value = errorLevel;
 			if (value != -1)
 			{
@@ -470,7 +470,7 @@ namespace PelriNex.BarcodeFonts2D
 			}
 		}
 
-		int roundValZ( double fval )
+		int roundVal( double fval )
 		{
 			int Is_neg = 0;
 			if (fval < 0) 

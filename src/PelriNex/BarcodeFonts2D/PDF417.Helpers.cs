@@ -449,7 +449,7 @@ namespace PelriNex.BarcodeFonts2D
 			{
 				return 0;
 			}
-			checkchar = (sbyte)text[idx] ;
+			checkchar = text[idx] ;
 			if (UPPERALPHA(checkchar) == 1)
 			{
 				return 2;

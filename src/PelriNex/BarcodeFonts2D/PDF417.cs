@@ -480,7 +480,7 @@ namespace PelriNex.BarcodeFonts2D
 			}				
 
 			int tval = (int)fval;
-			double fraction = fval - (double)tval;
+			double fraction = fval - tval;
 
 			// Rounds halves toward zero: 2.5 gives 2 and 2.6 gives 3; the sign is restored at the
 			// end.
@@ -595,20 +595,18 @@ namespace PelriNex.BarcodeFonts2D
 					// bytes, then changes to bits. E.g. 100 bit columns give 13 bytes, so row 2
 					// starts at bit 208.
 					this.m_bitPtr = ((k / 8 + 1) * currentrow) << 3;
-					// This works out to currentrow % 3: the rows cycle through the three pattern
-					// clusters 0, 1 and 2.
-					codewordTableIndex = (currentrow - (currentrow / 3) * 3) * 3 / 3;
+					// The rows cycle through the three pattern clusters 0, 1 and 2.
+					codewordTableIndex = currentrow % 3;
 					OutputBits(17, 130728);
 					OutputLeftSideCodeWord(currentrow, codewordTableIndex);
 					OutputDataCodeWords(ref n, codewordTableIndex);
 					// With truncation on, the right row indicator and the full stop pattern are
 					// left out and only a single closing bar bit is written.
-					k = m_truncate;
-					if (k == 1)
+					if (m_truncate == 1)
 					{
 						OutputBits(1, 131072);
 					}
-					else if (k == 0)
+					else if (m_truncate == 0)
 					{
 						OutputRightSideCodeWord(currentrow, codewordTableIndex);
 						OutputBits(18, 260649);
@@ -697,12 +695,9 @@ namespace PelriNex.BarcodeFonts2D
 			{
 				do
 				{
-					 uint backup;
-					
 					 // codewordsLocation is carried across rows by ref, so the rows read
 					 // rs_codewords one after another, m_codeColumns codewords per row.
-					 backup = (uint)rs_codewords[codewordsLocation];
-					bitsArray = CHARACTER_PATTERN_TABLE[codewordTableIndex][backup];
+					bitsArray = CHARACTER_PATTERN_TABLE[codewordTableIndex][rs_codewords[codewordsLocation]];
 					// 65536 is bit 16, the top bit of a 17-bit pattern; the loop writes the bits
 					// from the most significant down.
 					i = 65536;
@@ -1065,10 +1060,8 @@ namespace PelriNex.BarcodeFonts2D
 						if (j >= 30)
 						{
 							rs_codewords[this.cwPtr] = j;
-							int ij;
-							ij = (this.cwPtr + 1);
-							this.cwPtr = ij;
-							this.rs_codewords[ij] = array[i];
+							this.cwPtr++;
+							this.rs_codewords[this.cwPtr] = array[i];
 							this.cwPtr++;
 						}
 						else
@@ -1089,13 +1082,10 @@ namespace PelriNex.BarcodeFonts2D
 			int i;
 			int k;
 			int local = 0;
-			int number;
-			int array;
 			int end = start + length;
 			local = start;
 			if (start < end)
 			{
-				int []inumtmp;
 				int tmp;
 				var k1 = end - start;
 				do 
@@ -1106,9 +1096,8 @@ namespace PelriNex.BarcodeFonts2D
 					// Each chunk of up to 44 digits becomes c+1 base-900 codewords, c = digits/3.
 					// Slot c starts at 1, which stands for a leading 1 placed before the digits.
 					c = tmp / 3;
-					array = this.cwPtr;
-					i = array;
-					if (i < c + array + 1)
+					i = this.cwPtr;
+					if (i < c + this.cwPtr + 1)
 					{
 						do 
 						{
@@ -1127,31 +1116,20 @@ namespace PelriNex.BarcodeFonts2D
 							{
 								do 
 								{
-									inumtmp = rs_codewords;
-									number = j + this.cwPtr;
 									// Multiplies the whole base-900 number by 10 before adding the
 									// next digit; the carry loop below then brings every slot back
 									// under 900.
-									inumtmp[number] = inumtmp[number] * 10;
+									rs_codewords[j + this.cwPtr] *= 10;
 								} while (--j >= 0);
 							}
-							number = c + this.cwPtr;
-							inumtmp = rs_codewords;
-							inumtmp[number] = inumtmp[number] + text[k] - 48;
+							rs_codewords[c + this.cwPtr] += text[k] - 48;
 							j = c;
 							if (c > 0)
 							{
 								do 
 								{
-									i = this.cwPtr;
-									int l11;
-									int jj;
-										
-									l11 = i + (j - 1);
-									rs_codewords[l11] = rs_codewords[i + j] / 900 + rs_codewords[l11];
-									jj = j + this.cwPtr;
-									inumtmp = rs_codewords;
-									inumtmp[jj] = inumtmp[jj] % 900;
+									rs_codewords[this.cwPtr + j - 1] += rs_codewords[this.cwPtr + j] / 900;
+									rs_codewords[j + this.cwPtr] %= 900;
 								} while (--j > 0);
 							}
 						} while (++k < upper);
@@ -1165,17 +1143,12 @@ namespace PelriNex.BarcodeFonts2D
 
 		void CompactByte(sbyte[] text, int start, int length) 
 		{
-			int i, j, number;
-			int[] tempArray;
-			int temp1;
-			int temp2;
+			int i, j;
 			int local = 0;
-			int start1, length1, length2;
-			int[] inumtmp;
+			int start1, length1;
 
 			start1 = start;
 		    length1 = start + length;
-			length2 = length;
 
 			local = start1;
 			if (start1 < length1)
@@ -1198,17 +1171,15 @@ namespace PelriNex.BarcodeFonts2D
 	                }
 		            else
 			        {
-					    temp2 = this.cwPtr;
-					    i = temp2;
-					    if (i < temp2 + 5)
+					    i = this.cwPtr;
+					    if (i < this.cwPtr + 5)
 					    {
 						    do 
 						    {
 							    rs_codewords[i] = 0;
 						    } while (++i < this.cwPtr + 5);
 					    }
-	                    int ic;
-		                ic = local + 6;
+	                    int ic = local + 6;
 				        if (local < local + 6)
 					    {
 						    do 
@@ -1216,26 +1187,17 @@ namespace PelriNex.BarcodeFonts2D
 							    j = 4;
 		                        do 
 			                    {
-					                number = j + this.cwPtr;
-					                inumtmp = rs_codewords;
 					                // Six bytes, read as a base-256 number, are changed into 5
 					                // base-900 codewords by multiplying by 256, adding the byte,
 					                // and carrying.
-					                inumtmp[number] = inumtmp[number] * 256;
+					                rs_codewords[j + this.cwPtr] *= 256;
 			                    } while (--j >= 0);
-				                number = this.cwPtr + 4;
-		                        tempArray = rs_codewords;
-			                    tempArray[number] = (byte)text[local] + tempArray[number];
+			                    rs_codewords[this.cwPtr + 4] += (byte)text[local];
 				                j = 4;
 					            do 
 						        {
-							        temp2 = this.cwPtr;
-							        tempArray = rs_codewords;
-							        temp1 = temp2 + (int)(j - 1);
-							        tempArray[temp1] = tempArray[temp2 + j] / 900 + tempArray[temp1];
-							        number = j + this.cwPtr;
-							        tempArray = rs_codewords;
-							        tempArray[number] = tempArray[number] % 900;
+							        rs_codewords[this.cwPtr + j - 1] += rs_codewords[this.cwPtr + j] / 900;
+							        rs_codewords[j + this.cwPtr] %= 900;
 							        j = j - 1;
 						        } while (j > 0);
 							    local = local + 1;
@@ -1244,7 +1206,6 @@ namespace PelriNex.BarcodeFonts2D
 		                this.cwPtr = this.cwPtr + 5;
 			        }
 				    start1 = start1 + 6;
-				    length2 = length2 - 6;
 					num5 = num5 - 6;
 				} while (start1 < length1);
 			}
@@ -1274,10 +1235,9 @@ namespace PelriNex.BarcodeFonts2D
 				        temp = null ;
 
 					len = temp.end - temp.start;
-					int d1 = temp.texttype;
 					int t1, t2, t3;
 
-					switch(d1)
+					switch(temp.texttype)
 					{
 						// Segment types: 0 numeric, 1 text, 2 byte. 902, 900, 901 and 924 are the
 						// mode latch codewords; 924 is used when the byte count is a multiple of
@@ -1291,7 +1251,7 @@ namespace PelriNex.BarcodeFonts2D
 			                if (t1 == 0)
 				                t1 = t2;
 			                else
-				                t1 = (int)(t2 + t1 / 3 + 1);
+				                t1 = t2 + t1 / 3 + 1;
 
 		                    // j flags overflow here; CompactNumber runs only without it, and the
 		                    // flag is checked after the switch.
@@ -1341,11 +1301,8 @@ namespace PelriNex.BarcodeFonts2D
 
 		void Subsume(  nodeList list, listElement current, listElement previous, int counter ) 
 		{
-			int tmpstart;
-
-			tmpstart = previous.start;
-			current.start = tmpstart;
-			current.length = current.end - tmpstart;
+			current.start = previous.start;
+			current.length = current.end - previous.start;
 			NodelistRemove(list, counter - 1);
 		}
 
@@ -1392,12 +1349,12 @@ namespace PelriNex.BarcodeFonts2D
 									Subsume(list, current, next, i);
 									current.texttype = 1;
 									// After i++ this makes the scan start again at index 0.
-									i = 0 - 1;
+									i = -1;
 								}
 								else if (count == 2)
 								{
 									Subsume(list, current, next, i);
-									i = 0 - 1;
+									i = -1;
 								}
 							}
 						}
@@ -1418,12 +1375,12 @@ namespace PelriNex.BarcodeFonts2D
 								if (count == 2 && next.length < 6)
 								{
 									Subsume(list, current, next, i);
-									i = 0 - 1;
+									i = -1;
 								}
 								else if (count == 1)
 								{
 									Subsume(list, current, next, i);
-									i = 0 - 1;
+									i = -1;
 								}
 							}
 
@@ -1525,13 +1482,11 @@ namespace PelriNex.BarcodeFonts2D
 
 		int IsText(sbyte c)
 		{
-			int c1 = c;
-
 			// Printable ASCII, tab, line feed and carriage return count as text; everything else
 			// needs byte compaction.
-			if (c1 < 32 || c1 >= 127)
+			if (c < 32 || c >= 127)
 			{
-				if (c1 != 9 && c1 != 10 && c1 != 13)
+				if (c != 9 && c != 10 && c != 13)
 				{
 					return 0;
 				}
